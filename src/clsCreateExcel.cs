@@ -36,7 +36,7 @@ namespace CreateExcel
             if (File.Exists(sPathDatabase))
             {
                 XmlDocument oXmlDatabase = new XmlDocument();
-                oXmlDatabase.Load(sPathDatabase);
+                oXmlDatabase.LoadXml(File.ReadAllText(sPathDatabase));
                 nodeFile = oXmlDatabase.SelectSingleNode("Envelope/Database/Years/File[id='" + id + "']");
             }
             if (nodeFile == null)
@@ -53,7 +53,7 @@ namespace CreateExcel
             try
             {
                 XmlDocument oXmlFile = new XmlDocument();
-                oXmlFile.Load(xmlPath);
+                oXmlFile.LoadXml(File.ReadAllText(xmlPath));
                 using (SpreadsheetDocument document = SpreadsheetDocument.Create(Path.ChangeExtension(xmlPath, ".xlsx"), DocumentFormat.OpenXml.SpreadsheetDocumentType.Workbook))
                 {
                     WorkbookPart workbookPart = document.AddWorkbookPart();

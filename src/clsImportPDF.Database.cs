@@ -19,7 +19,8 @@ namespace ImportPDF
 
         /// <summary>
         /// Loads oXmlDatabase from sPathDatabase; a database that does not exist yet is first
-        /// written there empty.
+        /// written there empty. The file is read as text because XmlDocument.Load(string) turns
+        /// the backslashes of a path into separators under Mono.
         /// </summary>
         public void LoadDatabase()
         {
@@ -28,7 +29,7 @@ namespace ImportPDF
                 Directory.CreateDirectory(Path.GetDirectoryName(sPathDatabase));
                 File.WriteAllText(sPathDatabase, "<Envelope><Database><totalFile>0</totalFile></Database></Envelope>");
             }
-            oXmlDatabase.Load(sPathDatabase);
+            oXmlDatabase.LoadXml(File.ReadAllText(sPathDatabase));
         }
 
         /// <summary>
@@ -40,7 +41,8 @@ namespace ImportPDF
             foreach (FieldInfo field in typeof(DBNodeFile).GetFields())
             {
                 XmlElement node = oXmlDatabase.CreateElement(field.Name == "Ref" ? "ref" : field.Name);
-                node.InnerText = (string)field.GetValue(dbFile) ?? "";
+                if (!string.IsNullOrEmpty((string)field.GetValue(dbFile)))
+                    node.InnerText = (string)field.GetValue(dbFile);
                 nodeFile.AppendChild(node);
             }
             return nodeFile;

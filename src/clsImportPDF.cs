@@ -802,7 +802,7 @@ namespace ImportPDF
                 }
                 // Reloading from sPathDatabase refreshes the in-memory copy after the record and
                 // Excel steps, and also runs when the Excel step returned an error.
-                oXmlDatabase.Load(sPathDatabase);
+                LoadDatabase();
             }
             catch (Exception ex)
             {
