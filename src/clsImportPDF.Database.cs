@@ -41,8 +41,9 @@ namespace ImportPDF
             foreach (FieldInfo field in typeof(DBNodeFile).GetFields())
             {
                 XmlElement node = oXmlDatabase.CreateElement(field.Name == "Ref" ? "ref" : field.Name);
-                if (!string.IsNullOrEmpty((string)field.GetValue(dbFile)))
-                    node.InnerText = (string)field.GetValue(dbFile);
+                string sValue = (string)field.GetValue(dbFile);
+                if (!string.IsNullOrEmpty(sValue))
+                    node.InnerText = sValue;
                 nodeFile.AppendChild(node);
             }
             return nodeFile;
