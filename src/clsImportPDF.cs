@@ -463,8 +463,14 @@ namespace ImportPDF
             {
                 ITextExtractionStrategy strategy = new SimpleTextExtractionStrategy();
                 PdfReader pdfHeaderReader = new PdfReader(Filename);
-                text_out.Append(PdfTextExtractor.GetTextFromPage(pdfHeaderReader, i, strategy));
-                pdfHeaderReader.Close();
+                try
+                {
+                    text_out.Append(PdfTextExtractor.GetTextFromPage(pdfHeaderReader, i, strategy));
+                }
+                finally
+                {
+                    pdfHeaderReader.Close();
+                }
             }
             string exportedText = text_out.ToString();
             return exportedText;
@@ -857,8 +863,8 @@ namespace ImportPDF
         /// Inserts index before every '.' in s, so '\Data\a.xml' with 2 becomes '\Data\a2.xml' and
         /// 'a.b.xml' becomes 'a2.b2.xml'. If StartupPath plus s names a file it is copied to the
         /// new name, overwriting, so s must be relative with a leading separator. On failure it
-        /// shows a message outside web use and returns an empty string, which SaoLuuToKhai then
-        /// stores.
+        /// shows a message outside web use and returns s unchanged, so SaoLuuToKhai keeps the
+        /// stored path.
         /// </summary>
         public static string ThayDoiDuongDan(string s, int index, bool copy)
         {
@@ -877,7 +883,7 @@ namespace ImportPDF
                 {
                     ETASIgn.TVANClientXmlDBUtility.MsgBox("Không sao lưu được tệp:" + s);
                 }
-                return "";
+                return s;
             }
         }
         /// <summary>
