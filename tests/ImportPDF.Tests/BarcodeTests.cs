@@ -1,5 +1,5 @@
 /*
- * Jobs 1 and 2: reading a declaration PDF's text and parsing its TCT barcode blocks.
+ * Reading a declaration PDF's text and parsing its TCT barcode blocks.
  */
 using System;
 using System.Collections;

@@ -1,5 +1,5 @@
 /*
- * Job 3: reading the company header file into the Key_ fields.
+ * Reading the company header file into the Key_ fields.
  */
 using System;
 using System.IO;

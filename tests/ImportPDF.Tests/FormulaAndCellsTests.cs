@@ -1,5 +1,5 @@
 /*
- * Jobs 4 and 5: computing formula columns and rendering the values as Cells rows.
+ * Computing formula columns and rendering the values as Cells rows.
  */
 using System.Collections;
 using System.Xml;

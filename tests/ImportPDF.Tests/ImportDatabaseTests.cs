@@ -1,5 +1,5 @@
 /*
- * Jobs 6 and 7: importing a declaration into the XML database with its workbook, and backing a
+ * Importing a declaration into the XML database with its workbook, and backing a
  * record up. Paths keep their backslashes, so each file lies flat in the folder above StartupPath.
  */
 using System;

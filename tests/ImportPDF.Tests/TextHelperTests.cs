@@ -1,5 +1,5 @@
 /*
- * Jobs 8 to 11: number text, pipe-separated lists, amounts in words and XML escaping.
+ * Number text, pipe-separated lists, amounts in words and XML escaping.
  */
 using Xunit;
 
