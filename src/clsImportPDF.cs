@@ -147,10 +147,10 @@ namespace ImportPDF
                 // number that picks the Key_ field, and the part before it only matters for codes
                 // 26 and 28. A CellID without an underscore or with a non-numeric second part
                 // throws, and codes not listed are ignored.
-                strKey = node.Attributes.GetNamedItem("CellID").Value.ToString().Split('_');
+                strKey = node.Attributes.GetNamedItem("CellID").Value.Split('_');
                 // Values pass through XMLContentData, so '&', '<', '>' and quotes reach the Key_
                 // fields as entities.
-                strTemp = node.Attributes.GetNamedItem("Value").Value.ToString();// sua loi khong lay dong tiep theo
+                strTemp = node.Attributes.GetNamedItem("Value").Value;// sua loi khong lay dong tiep theo
                 strTemp = XMLContentData(strTemp);
                 switch (Convert.ToInt16(strKey[1]))
                 {
@@ -325,13 +325,10 @@ namespace ImportPDF
         public Hashtable ParseBacodeList(string strText)
         {
             Hashtable barcodeList = new Hashtable();
-            string tempIndex;
             string tmpStr = "";
             string tempName;
             string tempValue;
-            string strXmlName = "";
 
-            int len = 1;
             int lenName = 1;
             // First pass: every '<...>' segment loses spaces and line breaks and has soft hyphens
             // and underscores turned into '-', while text between segments is kept, so
@@ -360,7 +357,6 @@ namespace ImportPDF
                 // 'x<TCT-BARCODE>a ~ b</TCT-BARCODE>' yields 'x<TCT-BARCODE>a ~ b</TCT-BARCODE'.
                 strText = strText.Substring(strText.IndexOf(">", 0), strText.Length - (strText.IndexOf(">", 0)));
                 OpenIndex = strText.IndexOf("<", 0);
-                len++;
             }
             strText = tmpStr;
             // Second pass: each block from '<TCT' up to the next '</TCT' becomes one entry keyed
@@ -403,8 +399,7 @@ namespace ImportPDF
         /// </summary>
         public string XMLData(string myValue)
         {
-            string myNewValue;
-            myNewValue = myValue.Trim();
+            string myNewValue = myValue.Trim();
 
             myNewValue = myNewValue.Replace("&", "&amp;");
             myNewValue = myNewValue.Replace("'", "&apos;");
@@ -418,8 +413,7 @@ namespace ImportPDF
         /// </summary>
         public string XMLContentData(string myValue)
         {
-            string myNewValue;
-            myNewValue = myValue.Trim();
+            string myNewValue = myValue.Trim();
             myNewValue = myNewValue.Replace("&", "&amp;");
             myNewValue = myNewValue.Replace(">", "&gt;");
             myNewValue = myNewValue.Replace("<", "&lt;");
@@ -455,10 +449,8 @@ namespace ImportPDF
             // nothing between them.
             PdfReader pdfReader = new PdfReader(Filename);
             System.Text.StringBuilder text_out = new System.Text.StringBuilder();
-            System.Text.StringBuilder builder1 = new System.Text.StringBuilder();
             int NumberOfPages = pdfReader.NumberOfPages;
             pdfReader.Close();
-            string sReturnValue = "";
             for (int i = 1; i <= NumberOfPages; i++)
             {
                 ITextExtractionStrategy strategy = new SimpleTextExtractionStrategy();
@@ -472,8 +464,7 @@ namespace ImportPDF
                     pdfHeaderReader.Close();
                 }
             }
-            string exportedText = text_out.ToString();
-            return exportedText;
+            return text_out.ToString();
         }
         
         #region Chuan Hoa chuoi value
@@ -497,9 +488,6 @@ namespace ImportPDF
             {
                 //so hang
                 int soHang = arFieldValue.Length / (soCot - CotCanTinh.Count);
-                //tao danh sach moi luu cac gia tri moi
-                string[] NewValue = new string[arFieldValue.Length];
-                int j = 0;
 
                 //them cac gia tri 0 vao
                 for (int i = 0; i < soHang; i++)
@@ -650,7 +638,6 @@ namespace ImportPDF
                     totalValue.Add(mangIndexCotTinhTong[i], 0);
                 }
             }
-            string tenctieu = "";
             for (int i = 0; i < soHang; i++)
             {
                 strCellsNodeReturned += "<Cells>";
@@ -706,7 +693,6 @@ namespace ImportPDF
             string[] arType = sType.Split('|');
             string strCellsNodeReturned = "";
             int soHang = arBarCodeValue.Length / soCot;
-            string tenctieu = "";
             strCellsNodeReturned += "<Cells>";
             for (int i = 0; i < soHang; i++)
             {
@@ -743,7 +729,7 @@ namespace ImportPDF
                 DBNodeFile dbFile = new DBNodeFile();
                 // The new id is totalFile plus one, for example 41 when totalFile is 40; a missing
                 // node or non-numeric text throws.
-                dbFile.id = (Convert.ToInt32(oXmlDatabase.SelectSingleNode("Envelope/Database/totalFile").InnerText.ToString()) + 1).ToString();
+                dbFile.id = (Convert.ToInt32(oXmlDatabase.SelectSingleNode("Envelope/Database/totalFile").InnerText) + 1).ToString();
 
                 dbFile.idParent = idParent;
 
@@ -778,8 +764,7 @@ namespace ImportPDF
                 dbFile.period = kyKhai;
                 dbFile.year = namKhai;
                 dbFile.isImport = "1";
-                XmlNode nodeFile = null;
-                nodeFile = createNodeFile(dbFile);
+                XmlNode nodeFile = createNodeFile(dbFile);
 
                 // The record is added before CreateExcelFile, which is handed only dbFile.id and a
                 // database path.
@@ -810,9 +795,8 @@ namespace ImportPDF
                 // Excel steps, and also runs when the Excel step returned an error.
                 LoadDatabase();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string sError = ex.ToString();
                 // Rethrows with the original stack trace after any failure, including one in the
                 // save or the Excel step.
                 throw;
@@ -829,8 +813,7 @@ namespace ImportPDF
         {
             try
             {
-                XmlNode m_ContentBo;
-                m_ContentBo = xmlContent.SelectSingleNode("/Envelope/Database");
+                XmlNode m_ContentBo = xmlContent.SelectSingleNode("/Envelope/Database");
                 XmlNode node = m_ContentBo.SelectSingleNode("/Envelope/Database/Years/File[ref ='" + refValue + "']");
                 if (node != null)
                 {
@@ -1120,19 +1103,18 @@ namespace ImportPDF
             }
             if (SoTien > 8999999999999999) //8,999,999,999,999,999
             {
-                SoTien = 0;
                 return "";
             }
 
             // Each step divides by the next lower power of a thousand and keeps the remainder, so
             // 2003000000 gives ViTri[3]=2, ViTri[2]=3 and zeros elsewhere.
             ViTri[5] = (int)(so / 1000000000000000);//triệu tỷ
-            so = so - long.Parse(ViTri[5].ToString()) * 1000000000000000;
+            so = so - ViTri[5] * 1000000000000000;
 
             ViTri[4] = (int)(so / 1000000000000);//nghìn tỷ
-            so = so - long.Parse(ViTri[4].ToString()) * 1000000000000;
+            so = so - ViTri[4] * 1000000000000;
             ViTri[3] = (int)(so / 1000000000);//tỷ
-            so = so - long.Parse(ViTri[3].ToString()) * 1000000000;
+            so = so - ViTri[3] * 1000000000L;
             ViTri[2] = (int)(so / 1000000);//triệu
             ViTri[1] = (int)((so % 1000000) / 1000);//nghìn
             ViTri[0] = (int)(so % 1000);//đơn vị
