@@ -326,7 +326,7 @@ namespace ImportPDF
         {
             Hashtable barcodeList = new Hashtable();
             string tmpStr = "";
-            string tempName;
+            string tempText;
             string tempValue;
 
             int lenName = 1;
@@ -338,7 +338,7 @@ namespace ImportPDF
             int CloseIndex = strText.IndexOf(">", 0);
             while (OpenIndex > 0 & CloseIndex > 0)
             {
-                tempName = strText.Substring(0, OpenIndex);
+                tempText = strText.Substring(0, OpenIndex);
                 strText = strText.Substring(OpenIndex, strText.Length - OpenIndex);
                 CloseIndex = strText.IndexOf(">", 0);
                 if (CloseIndex < 0)
@@ -351,9 +351,9 @@ namespace ImportPDF
                 while (tempValue.IndexOf("\n") >= 0) { tempValue = tempValue.Replace("\n", ""); }
                 while (tempValue.IndexOf("­") >= 0) { tempValue = tempValue.Replace("­", "-"); } //Ki tu loi “- là “­” và không được “-”
                 while (tempValue.IndexOf("_") >= 0) { tempValue = tempValue.Replace("_", "-"); }
-                tmpStr = tmpStr + tempName + tempValue;
+                tmpStr = tmpStr + tempText + tempValue;
                 // The '>' stays at the start of the remaining text and becomes the first character
-                // of the next tempName; text after the last '>' is not copied. Trace:
+                // of the next tempText; text after the last '>' is not copied. Trace:
                 // 'x<TCT-BARCODE>a ~ b</TCT-BARCODE>' yields 'x<TCT-BARCODE>a ~ b</TCT-BARCODE'.
                 strText = strText.Substring(strText.IndexOf(">", 0), strText.Length - (strText.IndexOf(">", 0)));
                 OpenIndex = strText.IndexOf("<", 0);
@@ -454,14 +454,14 @@ namespace ImportPDF
             for (int i = 1; i <= NumberOfPages; i++)
             {
                 ITextExtractionStrategy strategy = new SimpleTextExtractionStrategy();
-                PdfReader pdfHeaderReader = new PdfReader(Filename);
+                PdfReader pdfPageReader = new PdfReader(Filename);
                 try
                 {
-                    text_out.Append(PdfTextExtractor.GetTextFromPage(pdfHeaderReader, i, strategy));
+                    text_out.Append(PdfTextExtractor.GetTextFromPage(pdfPageReader, i, strategy));
                 }
                 finally
                 {
-                    pdfHeaderReader.Close();
+                    pdfPageReader.Close();
                 }
             }
             return text_out.ToString();
@@ -813,8 +813,8 @@ namespace ImportPDF
         {
             try
             {
-                XmlNode m_ContentBo = xmlContent.SelectSingleNode("/Envelope/Database");
-                XmlNode node = m_ContentBo.SelectSingleNode("/Envelope/Database/Years/File[ref ='" + refValue + "']");
+                XmlNode nodeDatabase = xmlContent.SelectSingleNode("/Envelope/Database");
+                XmlNode node = nodeDatabase.SelectSingleNode("/Envelope/Database/Years/File[ref ='" + refValue + "']");
                 if (node != null)
                 {
                     int lanKeKhai = 1;
